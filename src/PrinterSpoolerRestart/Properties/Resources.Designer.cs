@@ -1,0 +1,73 @@
+namespace PrinterSpoolerRestart.Properties {
+    /// <summary>
+    ///   A strongly-typed resource class, for looking up localized strings, etc.
+    /// </summary>
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    internal class Resources {
+
+        private static global::System.Resources.ResourceManager resourceMan;
+
+        private static global::System.Globalization.CultureInfo resourceCulture;
+
+        internal Resources() {
+        }
+
+        /// <summary>
+        ///   Returns the cached ResourceManager instance used by this class.
+        /// </summary>
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if (object.ReferenceEquals(resourceMan, null)) {
+                    resourceMan = new global::System.Resources.ResourceManager("PrinterSpoolerRestart.Properties.Resources", typeof(Resources).Assembly);
+                }
+                return resourceMan;
+            }
+        }
+
+        /// <summary>
+        ///   Overrides the current thread's CurrentUICulture property for all
+        ///   resource lookups using this strongly typed resource class.
+        /// </summary>
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Globalization.CultureInfo Culture {
+            get {
+                return resourceCulture;
+            }
+            set {
+                resourceCulture = value;
+            }
+        }
+
+        internal static global::System.Drawing.Bitmap print_printer {
+            get {
+                return (global::System.Drawing.Bitmap)ResourceManager.GetObject("print_printer", resourceCulture);
+            }
+        }
+
+        internal static global::System.Drawing.Bitmap print_printer48 {
+            get {
+                return (global::System.Drawing.Bitmap)ResourceManager.GetObject("print_printer48", resourceCulture);
+            }
+        }
+
+        internal static string strActionAborted {
+            get {
+                return ResourceManager.GetString("strActionAborted", resourceCulture);
+            }
+        }
+
+        internal static string strSuccess {
+            get {
+                return ResourceManager.GetString("strSuccess", resourceCulture);
+            }
+        }
+
+        internal static string strTitle {
+            get {
+                return ResourceManager.GetString("strTitle", resourceCulture);
+            }
+        }
+    }
+}
