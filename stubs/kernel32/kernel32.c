@@ -103,7 +103,8 @@ int GetPrivateProfileStringW(const uint16_t *wSection, const uint16_t *wKey, con
         }
     } else {
         const char *result = value != NULL ? value : def != NULL ? def : "";
-        ret = (int)strlen(result) > nSize - 1 ? nSize - 1 : (int)strlen(result);
+        int len = (int)strlen(result);
+        ret = len > nSize - 1 ? nSize - 1 : len;
         memcpy(buffer, result, ret);
         buffer[ret] = 0;
     }
