@@ -145,13 +145,14 @@ class MyRM {
             // Only one section is read from the file, the one matching the current culture.
             if (!string.IsNullOrEmpty(keyCulture)) {
                 Hashtable t;
-                // make sure the fallback keys are available
+                // make sure the fallback keys are available; a fallback table of another language is
+                // copied, so that language keeps its own texts
                 if (languages.ContainsKey(keyCulture.ToLower())) {
                     t = (Hashtable)languages[keyCulture.ToLower()];
                 } else if (languages.ContainsKey(keyCulture.ToLower().Substring(0, 2))) {
-                    t = (Hashtable)languages[keyCulture.ToLower().Substring(0, 2)];
+                    t = new Hashtable((Hashtable)languages[keyCulture.ToLower().Substring(0, 2)]);
                 } else {
-                    t = (Hashtable)languages["en"];
+                    t = new Hashtable((Hashtable)languages["en"]);
                 }
                 // The keys are copied first because the table is written to inside the loop, and
                 // changing a Hashtable while enumerating its keys throws.
@@ -162,8 +163,6 @@ class MyRM {
                     // and a key not in the file keeps the built-in text.
                     t[key] = ini.GetValueString(keyCulture, key, t[key].ToString());
                 }
-                // When the fallback table was a different language, storing it under the new name
-                // also changes that language, since both names then refer to the same table.
                 if (languages.Contains(keyCulture.ToLower())) {
                     languages[keyCulture.ToLower()] = t;
                 } else {

@@ -18,7 +18,8 @@ namespace PrinterSpoolerRestart.Tests {
         }
 
         /// <summary>
-        /// The texts of the keys as MyRM gives them under the culture, with the language file given.
+        /// The texts of the keys as MyRM gives them under the culture, with the language file given;
+        /// a key written "culture:key" is read from that culture's table.
         /// </summary>
         private static string[] LoadTexts(string sCulture, string sLang, params string[] keys) {
             File.WriteAllText(sLangFile, sLang, new UTF8Encoding(false));
@@ -36,21 +37,21 @@ namespace PrinterSpoolerRestart.Tests {
         private static void ReadTexts() {
             AppDomain domain = AppDomain.CurrentDomain;
             Thread.CurrentThread.CurrentCulture = new CultureInfo((string)domain.GetData("culture"));
-            domain.SetData("texts", Array.ConvertAll((string[])domain.GetData("keys"), MyRM.GetString));
+            domain.SetData("texts", Array.ConvertAll((string[])domain.GetData("keys"), key => key.Contains(":") ? MyRM.GetStringFromCulture(key.Split(':')[0], key.Split(':')[1]) : MyRM.GetString(key)));
         }
 
         [Fact]
         public void CultureWithoutBuiltInTableTakesItsSection() {
             string[] texts = LoadTexts("de-DE", "[nl]\nbtnRestart=&Opnieuw\n\n[de]\nstrMainTitle = Drucker zurücksetzen\nbtnRestart=&Neu starten\n",
-                "strMainTitle", "btnRestart", "strTitle");
-            Assert.Equal(new[] { "Drucker zurücksetzen", "&Neu starten", "Printer restart" }, texts);
+                "strMainTitle", "btnRestart", "strTitle", "en:btnRestart");
+            Assert.Equal(new[] { "Drucker zurücksetzen", "&Neu starten", "Printer restart", "&Restart" }, texts);
         }
 
         [Fact]
         public void FullCultureSectionWinsAndMissingKeysKeepBuiltInText() {
             string[] texts = LoadTexts("nl-NL", "[nl]\nbtnRestart=&Opnieuw\n[nl-NL]\nbtnRestart=&Nogmaals\n",
-                "btnRestart", "lblText");
-            Assert.Equal(new[] { "&Nogmaals", "Klik de Herstarten knop om de Printer Spooler te herstarten." }, texts);
+                "btnRestart", "lblText", "nl:btnRestart");
+            Assert.Equal(new[] { "&Nogmaals", "Klik de Herstarten knop om de Printer Spooler te herstarten.", "&Herstarten" }, texts);
         }
 
         [Fact]
