@@ -213,9 +213,9 @@ namespace System {
             try {
                 int ret = 0;
                 do {
-                    // This checks len - 1 where the section list checks len - 2, so a key list cut
-                    // off at len - 2 is not read again.
-                    if (ret == len - 1) {
+                    // As with the section list, a truncated key list shows as len - 2 and is read
+                    // again with a doubled buffer.
+                    if (ret == len - 2) {
                         len = len * 2;
                     }
                     if (ptr != IntPtr.Zero) {
@@ -223,7 +223,7 @@ namespace System {
                     }
                     ptr = Marshal.AllocHGlobal(len * sizeof(char));
                     ret = GetPrivateProfileString(sSection, null, "", ptr, len, sFilename);
-                } while (ret == len - 1);
+                } while (ret == len - 2);
                 if (ret == 0) {
                     return new string[] { };
                 }
