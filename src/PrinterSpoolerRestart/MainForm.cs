@@ -107,7 +107,10 @@ namespace PrinterSpoolerRestart {
                 // Each wait is limited to 5 seconds; a service that does not reach the state in
                 // time makes WaitForStatus throw, which ends up in sError.
                 TimeSpan timeout = TimeSpan.FromMilliseconds(5 * 1000);
-                sc.Stop();
+                // A service that is already stopped, or has crashed, is only started.
+                if (sc.Status != ServiceControllerStatus.Stopped) {
+                    sc.Stop();
+                }
                 sc.WaitForStatus(ServiceControllerStatus.Stopped, timeout);
                 Application.DoEvents();
                 // The pause sits between reaching Stopped and calling Start.

@@ -26,6 +26,12 @@ namespace System.ServiceProcess {
             sName = name;
         }
 
+        public ServiceControllerStatus Status {
+            get {
+                return ReadStatus();
+            }
+        }
+
         #region Stop
         public void Stop() {
             ChangeStatus(ServiceControllerStatus.Running, ServiceControllerStatus.Stopped, "stop");

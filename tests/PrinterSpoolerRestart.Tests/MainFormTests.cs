@@ -66,10 +66,15 @@ namespace PrinterSpoolerRestart.Tests {
             }
         }
 
-        [Fact]
-        public void RestartSwitchRestartsSpooler() {
+        /// <summary>
+        /// A spooler that is already stopped is only started.
+        /// </summary>
+        [Theory]
+        [InlineData("Running", "Spooler Stopped|Spooler Running|")]
+        [InlineData("Stopped", "Spooler Running|")]
+        public void RestartSwitchRestartsSpooler(string sStatus, string sOutput) {
             string sSpooler = Path.Combine(sServices, "Spooler");
-            File.WriteAllText(sSpooler, "Running");
+            File.WriteAllText(sSpooler, sStatus);
             StringWriter output = new StringWriter();
             TextWriter stdout = Console.Out;
             Console.SetOut(output);
@@ -80,19 +85,18 @@ namespace PrinterSpoolerRestart.Tests {
             } finally {
                 Console.SetOut(stdout);
             }
-            Assert.Equal("Spooler Stopped" + Environment.NewLine + "Spooler Running" + Environment.NewLine, output.ToString());
+            Assert.Equal(sOutput.Replace("|", Environment.NewLine), output.ToString());
             Assert.Equal("Running", File.ReadAllText(sSpooler));
             Assert.Equal(new[] { "Printer restart: Printer Spooler restarted" }, messages);
         }
 
         [Fact]
         public void FailedRestartShowsErrorAndEnablesButton() {
-            File.WriteAllText(Path.Combine(sServices, "Spooler"), "Stopped");
             using (MainForm form = new MainForm(false))
             using (CloseMessageBoxes(false)) {
                 form.Show();
                 ((Button)form.Controls["btnRestart"]).PerformClick();
-                Assert.Equal(new[] { "Printer restart: Cannot stop service 'Spooler': its status is Stopped." }, messages);
+                Assert.Equal(new[] { "Printer restart: Service 'Spooler' is not installed on this computer." }, messages);
                 Assert.True(form.Controls["btnRestart"].Enabled);
                 Assert.True(form.Controls["lblText"].Visible);
                 Assert.False(form.Controls["progressBar1"].Visible);
