@@ -103,22 +103,23 @@ namespace PrinterSpoolerRestart {
         private void RestartServiceThread(object dlg) {
             try {
                 Application.DoEvents();
-                ServiceController sc = new ServiceController("Spooler");
-                // Each wait is limited to 5 seconds; a service that does not reach the state in
-                // time makes WaitForStatus throw, which ends up in sError.
-                TimeSpan timeout = TimeSpan.FromMilliseconds(5 * 1000);
-                // A service that is already stopped, or has crashed, is only started.
-                if (sc.Status != ServiceControllerStatus.Stopped) {
-                    sc.Stop();
+                using (ServiceController sc = new ServiceController("Spooler")) {
+                    // Each wait is limited to 5 seconds; a service that does not reach the state in
+                    // time makes WaitForStatus throw, which ends up in sError.
+                    TimeSpan timeout = TimeSpan.FromMilliseconds(5 * 1000);
+                    // A service that is already stopped, or has crashed, is only started.
+                    if (sc.Status != ServiceControllerStatus.Stopped) {
+                        sc.Stop();
+                    }
+                    sc.WaitForStatus(ServiceControllerStatus.Stopped, timeout);
+                    Application.DoEvents();
+                    // The pause sits between reaching Stopped and calling Start.
+                    Thread.Sleep(2000); // Wait 2 seconds before starting again
+                    Application.DoEvents();
+                    sc.Start();
+                    sc.WaitForStatus(ServiceControllerStatus.Running, timeout);
+                    Application.DoEvents();
                 }
-                sc.WaitForStatus(ServiceControllerStatus.Stopped, timeout);
-                Application.DoEvents();
-                // The pause sits between reaching Stopped and calling Start.
-                Thread.Sleep(2000); // Wait 2 seconds before starting again
-                Application.DoEvents();
-                sc.Start();
-                sc.WaitForStatus(ServiceControllerStatus.Running, timeout);
-                Application.DoEvents();
                 bSuccess = true;
             } catch (Exception ex) {
                 bSuccess = false;

@@ -19,7 +19,7 @@ namespace System.ServiceProcess {
         }
     }
 
-    public class ServiceController {
+    public class ServiceController : ComponentModel.Component {
         private string sName;
 
         public ServiceController(string name) {
